@@ -56,9 +56,8 @@ namespace android_activate
                 buttonCare.SetImageResource(Resource.Drawable.CareHome_UnHighlighted_R3_2015);
                 OwnHomeFragment fragment = new OwnHomeFragment();
                 FragmentTransaction fragmentTransaction = FragmentManager.BeginTransaction();
-                // A new fragment instance is added on every tap, each time into the same
-                // container.
-                fragmentTransaction.Add(Resource.Id.fragment_container, fragment);
+                // A new fragment instance replaces the page in the container on every tap.
+                fragmentTransaction.Replace(Resource.Id.fragment_container, fragment);
                 fragmentTransaction.Commit();
             };
             buttonCare.Click += delegate {
@@ -66,7 +65,7 @@ namespace android_activate
                 buttonCare.SetImageResource(Resource.Drawable.CareHome_Highlighted_R3_2015);
                 CareHomeFragment fragment = new CareHomeFragment();
                 FragmentTransaction fragmentTransaction = FragmentManager.BeginTransaction();
-                fragmentTransaction.Add(Resource.Id.fragment_container, fragment);
+                fragmentTransaction.Replace(Resource.Id.fragment_container, fragment);
                 fragmentTransaction.Commit();
             };
             // Setting en-GB on this thread makes later date parsing on it, such as

@@ -190,14 +190,14 @@ namespace android_activate
                     isOnline = true;
                 }
             }
-            // Going offline disables the button, but this click still goes on to the checks and
-            // the service call.
+            // Going offline disables the button and stops this click.
             if (!isOnline)
             {
                 messagebox("You appear to have lost internet connectivity, please check and try again.");
                 Button btnlo = FindViewById<Button>(Resource.Id.btnActivate);
                 btnlo.SetTypeface(tf, TypefaceStyle.Normal);
                 btnlo.Enabled = false;
+                return;
             }
 
             // The name is required. The field is marked red and focused so the user can see which
@@ -639,6 +639,9 @@ namespace android_activate
             {
                 btn.Click += new EventHandler(lo_Click);
                 enter2.Visibility = ViewStates.Invisible;
+                scanner = new ZXing.Mobile.MobileBarcodeScanner();
+                buttonScanCustomView = FindViewById<Button>(Resource.Id.buttonScanCustomView);
+                buttonScanCustomView.Click += async delegate { HandleScanResult(await scanner.Scan()); };
             }
             else
             {
@@ -652,12 +655,11 @@ namespace android_activate
             androidActivate.androidActivateN lws;
             lws = android_activate.lws.loadws();
             // Any difference from the server's version string, ignoring case and spaces, puts the
-            // screen into update-required mode. This call is made even when the device is offline.
-            if (lws.returnCurrentVersion().Trim().ToUpper() != dataStore.currentVersion.Trim().ToUpper())
+            // screen into update-required mode. The check is made only when the device is online.
+            if (isOnline && lws.returnCurrentVersion().Trim().ToUpper() != dataStore.currentVersion.Trim().ToUpper())
             {
                 // Taking off a newly created delegate removes lo_Click, because delegates that
-                // point to the same method on the same instance compare equal. When offline,
-                // lo_Click2 stays attached along with lo_Click3.
+                // point to the same method on the same instance compare equal.
                 btn.Click -= new EventHandler(lo_Click);
                 btn4.Visibility = ViewStates.Invisible;
                 enter2.Visibility = ViewStates.Visible;
@@ -731,6 +733,8 @@ namespace android_activate
                                 Intent intent = new Intent(this, typeof(own_home_activate));
                                 intent.PutExtra("NEXTDEL", logonStatus[1]);
                                 intent.PutExtra("CLIENTID", details[2].Trim());
+                                dataStore.nextdel = Convert.ToDateTime(logonStatus[1].Trim());
+                                dataStore.clientid = details[2].Trim();
                                 StartActivity(intent);
                                 break;
                             default:
@@ -754,6 +758,7 @@ namespace android_activate
                             case "RHPRESENT":
                                 Intent intent2 = new Intent(this, typeof(care_home_activate));
                                 intent2.PutExtra("TRUSTRESID", details[2].Trim());
+                                dataStore.trustresid = details[2].Trim();
 
                                 StartActivity(intent2);
                                 break;

@@ -160,7 +160,7 @@ namespace android_activate
                     break;
                 default:
                     //db error
-                    errorscreen.PutExtra("ERROR", error_Data);
+                    errorscreen.PutExtra("ERROR", string.Join("~", error_Data));
                     StartActivity(errorscreen);
                     break;
             }

@@ -1,0 +1,2 @@
+// Stand-in: the getcheckdigit namespace, which three screens import and take nothing from.
+namespace getcheckdigit { }
