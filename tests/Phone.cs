@@ -20,7 +20,7 @@ namespace android_activate.Tests
 		/// <summary>From front_screen to Activity1's login pages, as a user goes.</summary>
 		public const string ToLoginPages = "tap btnactivate\ntap proceed\ntap proceed";
 		public static readonly CultureInfo GB = new CultureInfo("en-GB");
-		public readonly string Home = Path.Combine(Path.GetTempPath(), "phone-" + Guid.NewGuid().ToString("N"));
+		public readonly string Home = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "phones", Guid.NewGuid().ToString("N"));
 		readonly Process service;
 		readonly StringBuilder serviceOut = new StringBuilder();
 		readonly StringBuilder appOut = new StringBuilder();
