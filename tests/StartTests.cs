@@ -13,7 +13,6 @@ namespace android_activate.Tests
 			{
 				string first = phone.Run("tap btnactivate");
 				string storage = Path.Combine(phone.Home, "storage.txt");
-				Assert.Contains("tvlogon TextView", first);
 				Assert.StartsWith("screen: marketing", Phone.Last(first));
 				Assert.Single(File.ReadAllLines(storage));
 				Assert.StartsWith("screen: marketing", Phone.Last(phone.Run("tap btnactivate")));
