@@ -55,7 +55,7 @@ namespace Android.Content.Res
 
 namespace Android.Content.PM
 {
-	public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+	public enum ScreenOrientation { Portrait = 1 }
 }
 
 namespace Android.Net
@@ -79,7 +79,7 @@ namespace Android.Net
 
 namespace Android.Graphics
 {
-	public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
+	public enum TypefaceStyle { Normal = 0, Bold = 1 }
 
 	public class Typeface : Java.Lang.Object
 	{
@@ -104,7 +104,7 @@ namespace Android.Graphics
 
 namespace Android.Text
 {
-	[Flags] public enum InputTypes { Null = 0, ClassText = 1, TextVariationPersonName = 0x60 }
+	[Flags] public enum InputTypes { TextVariationPersonName = 0x60 }
 }
 
 namespace Android

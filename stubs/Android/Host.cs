@@ -219,9 +219,7 @@ namespace Android.Host
 					WebRequest.DefaultWebProxy = Phone.Online ? realProxy : new NoNetwork();
 					return null;
 				case "scan":
-					var camera = Assembly.GetEntryAssembly().GetType("ZXing.Mobile.MobileBarcodeScanner")?.GetField("InFrontOfCamera");
-					if (camera == null) return "no ZXing.Mobile.MobileBarcodeScanner.InFrontOfCamera";
-					camera.SetValue(null, rest);
+					ZXing.Mobile.MobileBarcodeScanner.InFrontOfCamera = rest;
 					return null;
 				default:
 					return $"unknown command: {line}";

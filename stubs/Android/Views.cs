@@ -72,8 +72,8 @@ namespace Android.Views
 	{
 		static readonly XNamespace android = "http://schemas.android.com/apk/res/android";
 		static readonly Dictionary<string, Type> widgets = new[] {
-			typeof(View), typeof(LinearLayout), typeof(FrameLayout), typeof(Toolbar), typeof(TextView), typeof(EditText), typeof(Button),
-			typeof(CheckBox), typeof(ImageView), typeof(ImageButton), typeof(ListView), typeof(Spinner), typeof(Webkit.WebView),
+			typeof(LinearLayout), typeof(FrameLayout), typeof(Toolbar), typeof(TextView), typeof(EditText), typeof(Button),
+			typeof(CheckBox), typeof(ImageButton), typeof(ListView), typeof(Spinner), typeof(Webkit.WebView),
 		}.ToDictionary(t => t.Name);
 
 		public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
@@ -99,10 +99,6 @@ namespace Android.Views
 			if (Attr("id") is string id) view.Id = Designer.Value("Id", RefName(id)) ?? throw new InflateException($"{where}: no Resource.Id.{RefName(id)}");
 			if (Attr("text") is string text && view is TextView tv) tv.Text = text;
 			if (Attr("visibility") is string vis) view.Visibility = vis == "gone" ? ViewStates.Gone : vis == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
-			if (Attr("enabled") is string en) view.Enabled = en != "false";
-			if (Attr("clickable") is string cl) view.Clickable = cl == "true";
-			if (Attr("checked") is string ch && view is CheckBox cb) cb.Checked = ch == "true";
-			if (Attr("src") is string src && view is ImageView iv) iv.Image = RefName(src);
 			foreach (var child in e.Elements())
 				(view as ViewGroup ?? throw new InflateException($"{where}: {tag} cannot hold child views")).AddView(Create(child, layout));
 			return view;
@@ -112,8 +108,8 @@ namespace Android.Views
 
 namespace Android.Views.InputMethods
 {
-	[Flags] public enum ShowFlags { Implicit = 1, Forced = 2 }
-	[Flags] public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
+	[Flags] public enum ShowFlags { Forced = 2 }
+	[Flags] public enum HideSoftInputFlags { ImplicitOnly = 1 }
 
 	/// <summary>No soft keyboard: the host types into fields with `type ID TEXT`.</summary>
 	public class InputMethodManager : Java.Lang.Object

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Text;
 using System.Text.RegularExpressions;
 using Android.Content;
 using Android.Graphics;
@@ -13,8 +12,8 @@ using Android.Views;
 
 namespace Android.Widget
 {
-	public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
-	public enum ToastLength { Short = 0, Long = 1 }
+	public enum ChoiceMode { Multiple = 2 }
+	public enum ToastLength { Short = 0 }
 
 	public class LinearLayout : ViewGroup { }
 	public class FrameLayout : ViewGroup { }
@@ -145,7 +144,7 @@ namespace Android.Widget
 
 namespace Android.Webkit
 {
-	public enum ClientError { Unknown = -1, HostLookup = -2, Connect = -6, Timeout = -8 }
+	public enum ClientError { Unknown = -1 }
 	public class WebSettings : Java.Lang.Object { public bool JavaScriptEnabled { get; set; } }
 
 	public class WebViewClient : Java.Lang.Object
@@ -165,15 +164,12 @@ namespace Android.Webkit
 		public WebSettings Settings { get; } = new WebSettings();
 		public void SetWebViewClient(WebViewClient client) => this.client = client;
 
-		/// <summary>Like Android: unless base64, the data is a URL-encoded data: URL, so it ends at '#' and %XX is decoded.</summary>
+		/// <summary>Like Android with no encoding: the data is a URL-encoded data: URL, so it ends at '#' and %XX is decoded.</summary>
 		public void LoadData(string data, string mimeType, string encoding)
 		{
-			string html = encoding == "base64" ? Encoding.UTF8.GetString(Convert.FromBase64String(data)) : System.Uri.UnescapeDataString(data.Split('#')[0]);
-			html = Regex.Replace(html, @"<(script|style)\b.*?</\1\s*>|<!--.*?-->", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
-			links = Regex.Matches(html, @"<a\b[^>]*?\bhref\s*=\s*(?:""([^""]*)""|'([^']*)'|([^\s>]+))", RegexOptions.IgnoreCase).Cast<Match>()
-				.Select(m => WebUtility.HtmlDecode(m.Groups[1].Value + m.Groups[2].Value + m.Groups[3].Value)).ToList();
-			html = Regex.Replace(html, @"<(br|/?(p|div|li|tr|td|h\d|center|table|ul|ol))\b[^>]*>", " ", RegexOptions.IgnoreCase);
-			text = Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(html, "<[^>]*>", "")), @"\s+", " ").Trim();
+			string html = System.Uri.UnescapeDataString(data.Split('#')[0]);
+			links = Regex.Matches(html, @"<a\b[^>]*?\bhref=""([^""]*)""", RegexOptions.IgnoreCase).Cast<Match>().Select(m => WebUtility.HtmlDecode(m.Groups[1].Value)).ToList();
+			text = Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(html, "<[^>]*>", " ")), @"\s+", " ").Trim();
 			string url = $"data:{mimeType},{data}";
 			Phone.Post(() => { client?.OnPageStarted(this, url, null); client?.OnPageFinished(this, url); });
 		}

@@ -86,7 +86,6 @@ public class ActivateService(Store store, IConfiguration config)
             var h = Home(homeId);
             if (h == null || Squash(h.Postcode) != Squash(postcode)) return H("INVALIDLOGIN~");
             if (h.Stopped != null) return H("ACCOUNTSTOPPED~" + h.Stopped);
-            if (h.Residents.Count == 0) return H("NORESIDENTS~No residents are registered for this home");
             return H("RHPRESENT~" + D(h.Residents.Min(r => r.Delivery)));
         }
     }
