@@ -47,9 +47,9 @@ namespace android_activate
 			msg.SetBackgroundColor (Color.Transparent);
 			msg.Settings.JavaScriptEnabled = true;
 			msg.SetWebViewClient (new MyWebViewClient (this));
-			// A null encoding lets the WebView treat the markup as URL-encoded data, so characters
-			// such as '#' or '%' in the HTML can affect rendering.
-			msg.LoadData(hemp,"text/html", null);
+			// Loaded as plain UTF-8 markup, not as URL-encoded data, so characters such as '#' or
+			// '%' in the HTML are shown as they are.
+			msg.LoadDataWithBaseURL(null, hemp, "text/html", "utf-8", null);
 
 			TextView hgt = FindViewById<TextView>(Resource.Id.header);
 			hgt.SetTypeface(tf, TypefaceStyle.Normal);
@@ -91,9 +91,9 @@ namespace android_activate
 		}
 
 		/// <summary>
-		/// Matches on substrings, checked in order: any link containing "cyvonix" opens the address
-		/// returned by the service, so a "tel" or "nextpage" link that also contains "cyvonix"
-		/// never reaches its own branch.
+		/// Checked in order: any link containing "cyvonix" opens the address returned by the
+		/// service, so a "tel:" or "nextpage" link that also contains "cyvonix" never reaches its
+		/// own branch.
 		/// </summary>
 		public override bool ShouldOverrideUrlLoading (Android.Webkit.WebView view, string url)
 		{
@@ -106,7 +106,7 @@ namespace android_activate
 				return true;
 			}
 
-			if (url.Contains ("tel")) {
+			if (url.StartsWith ("tel:")) {
 				// ActionCall dials straight away and needs the CALL_PHONE permission; without it
 				// StartActivity throws.
 				var t = new Intent (Intent.ActionCall, Android.Net.Uri.Parse (url));

@@ -164,13 +164,12 @@ namespace Android.Webkit
 		public WebSettings Settings { get; } = new WebSettings();
 		public void SetWebViewClient(WebViewClient client) => this.client = client;
 
-		/// <summary>Like Android with no encoding: the data is a URL-encoded data: URL, so it ends at '#' and %XX is decoded.</summary>
-		public void LoadData(string data, string mimeType, string encoding)
+		/// <summary>Like Android: the data is the page's markup as it is; with no base URL the page is about:blank.</summary>
+		public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl)
 		{
-			string html = System.Uri.UnescapeDataString(data.Split('#')[0]);
-			links = Regex.Matches(html, @"<a\b[^>]*?\bhref=""([^""]*)""", RegexOptions.IgnoreCase).Cast<Match>().Select(m => WebUtility.HtmlDecode(m.Groups[1].Value)).ToList();
-			text = Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(html, "<[^>]*>", " ")), @"\s+", " ").Trim();
-			string url = $"data:{mimeType},{data}";
+			links = Regex.Matches(data, @"<a\b[^>]*?\bhref=""([^""]*)""", RegexOptions.IgnoreCase).Cast<Match>().Select(m => WebUtility.HtmlDecode(m.Groups[1].Value)).ToList();
+			text = Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(data, "<[^>]*>", " ")), @"\s+", " ").Trim();
+			string url = baseUrl ?? "about:blank";
 			Phone.Post(() => { client?.OnPageStarted(this, url, null); client?.OnPageFinished(this, url); });
 		}
 

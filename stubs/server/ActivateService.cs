@@ -42,7 +42,7 @@ public class ActivateService(Store store, IConfiguration config)
     [OperationContract(Action = NS + "getPrivacyPolicyURL")] public string getPrivacyPolicyURL() => config["PrivacyPolicyUrl"] ?? "https://www.cyvonix.example/privacy";
     [OperationContract(Action = NS + "getCyvonixDirect")] public string getCyvonixDirect() => config["CyvonixDirectUrl"] ?? "https://www.cyvonix.example/";
 
-    /// <summary>The marketing page. It has no '#' or '%': the app's WebView loads it as URL-encoded data.</summary>
+    /// <summary>The marketing page.</summary>
     [OperationContract(Action = NS + "getMarketingText")]
     public string getMarketingText()
     {
