@@ -142,8 +142,16 @@ namespace android_activate
                     break;
                 case "RHPRESENT":
                     // This parses with the thread culture, which Activity1 set to en-GB. A missing
-                    // second field or an unparsable date throws here and is not caught.
-                    dataStore.nextdel = Convert.ToDateTime(error_Data[1].Trim());
+                    // second field or an unparsable date shows the error and keeps the user here.
+                    try
+                    {
+                        dataStore.nextdel = Convert.ToDateTime(error_Data[1].Trim());
+                    }
+                    catch (Exception e7)
+                    {
+                        messagebox("An error has been enountered contacting Cyvonix Servers, please try again" + e7.Message);
+                        return;
+                    }
                     dataStore.trustresid = ohchid.Text.Trim();
                     // An unvalidated device goes to SMS/email verification first. Only a validated
                     // one goes straight to activation.

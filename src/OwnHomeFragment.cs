@@ -113,9 +113,15 @@ namespace android_activate
 			dataStore.part2 = ohPasscode.Text.Trim ();
 
 			androidActivate.androidActivateN lws = android_activate.lws.loadws ();
-			// dataStore.credentials was rebuilt by loadws just above from the values stored here.
-			androidActivate.hartDataMobile will = lws.getIVR_AndroidN (ohLogin.Text.ToString ().Trim (), ohPasscode.Text.ToString ().Trim (), dataStore.credentials);
-			string[] hartherd = will.stringy.Split ('~');
+			string[] hartherd;
+			try {
+				// dataStore.credentials was rebuilt by loadws just above from the values stored here.
+				androidActivate.hartDataMobile will = lws.getIVR_AndroidN (ohLogin.Text.ToString ().Trim (), ohPasscode.Text.ToString ().Trim (), dataStore.credentials);
+				hartherd = will.stringy.Split ('~');
+			} catch (Exception e6) {
+				messagebox ("An error has been enountered contacting Cyvonix Servers, please try again" + e6.Message);
+				return;
+			}
 
 			dataStore.ohch = "OH";
 			switch (hartherd [0].Trim ().ToUpper ()) {
@@ -124,10 +130,14 @@ namespace android_activate
 				return;
 			case "NOTACTIVATED":
 				// A "NOTACTIVATED" reply must carry the next delivery date in field 1 and the
-				// client ID in field 2; a shorter reply throws IndexOutOfRange, and an unparsable
-				// date throws FormatException.
-				dataStore.nextdel = Convert.ToDateTime (hartherd [1].Trim ());
-				dataStore.clientid = hartherd [2].Trim ();
+				// client ID in field 2; a shorter reply or an unparsable date shows the error.
+				try {
+					dataStore.nextdel = Convert.ToDateTime (hartherd [1].Trim ());
+					dataStore.clientid = hartherd [2].Trim ();
+				} catch (Exception e7) {
+					messagebox ("An error has been enountered contacting Cyvonix Servers, please try again" + e7.Message);
+					return;
+				}
 				// A device not yet validated is sent to the smsEmail flow instead of the
 				// activation screen.
 				if (!dataStore.devStorage.validated) {
@@ -138,9 +148,9 @@ namespace android_activate
 					break;
 			default:
 				var intent3 = new Intent (Activity, typeof(error_screen));
-				// Any other status is passed on as "STATUS~DETAIL"; a reply with no '~' throws
-				// here.
-				intent3.PutExtra ("ERROR", hartherd [0].Trim ().ToUpper () + "~" + hartherd [1].Trim ().ToUpper ());
+				// Any other status is passed on as "STATUS~DETAIL"; a reply with no '~' has an
+				// empty detail.
+				intent3.PutExtra ("ERROR", hartherd [0].Trim ().ToUpper () + "~" + (hartherd.Length > 1 ? hartherd [1].Trim ().ToUpper () : ""));
 				StartActivity (intent3);
 				return;
 			}

@@ -58,14 +58,15 @@ namespace android_activate
                     isOnline = true;
                 }
             }
-            // Being offline only shows a message and disables the button. The web service calls
-            // below still run, and they can fail with no connection.
+            // Being offline shows a message, disables the button and stops here, before the web
+            // service calls below.
             if (!isOnline)
             {
                 messagebox("You appear to have lost internet connectivity, please check and try again.");
                 Button btnlo = FindViewById<Button>(Resource.Id.btnActivate);
                 btnlo.SetTypeface(tf, TypefaceStyle.Normal);
                 btnlo.Enabled = false;
+                return;
             }
             androidActivate.androidActivateN lws;
             lws = android_activate.lws.loadws();
@@ -391,10 +392,12 @@ namespace android_activate
                 // rettab row and items entry.
                 view.FindViewById<CheckBox>(Resource.Id.Selected).Tag = position;
                 view.Tag = position;
-                // Recycled views get one more handler on each GetView call, so a single tap can
-                // run several handlers. The viewclicked and boxclicked flags stop a row click and
-                // a box click from undoing each other.
+                // A recycled view already has the handlers, so they are taken off before they are
+                // added and each tap runs them once. The viewclicked and boxclicked flags stop a
+                // row click and a box click from undoing each other.
+                view.Click -= new EventHandler(view_Click);
                 view.Click += new EventHandler(view_Click);
+                view.FindViewById<CheckBox>(Resource.Id.Selected).Click -= new EventHandler(HomeScreenAdapter_Click);
                 view.FindViewById<CheckBox>(Resource.Id.Selected).Click += new EventHandler(HomeScreenAdapter_Click);
                 return view;
             }
@@ -641,7 +644,16 @@ namespace android_activate
                 enter2.Visibility = ViewStates.Invisible;
                 scanner = new ZXing.Mobile.MobileBarcodeScanner();
                 buttonScanCustomView = FindViewById<Button>(Resource.Id.buttonScanCustomView);
-                buttonScanCustomView.Click += async delegate { HandleScanResult(await scanner.Scan()); };
+                buttonScanCustomView.Click += async delegate {
+                    try
+                    {
+                        HandleScanResult(await scanner.Scan());
+                    }
+                    catch (Exception e6)
+                    {
+                        messagebox("An error has been enountered contacting Cyvonix Servers, please try again" + e6.Message);
+                    }
+                };
             }
             else
             {
@@ -724,8 +736,9 @@ namespace android_activate
                     case "OH":
                         logstat = lws.getIVRN(details[2].Trim(), details[3].Trim(), dataStore.credentials);
                         logonStatus = logstat.stringy.Split(Convert.ToChar("~"));
-                        // The service replies with "STATUS~detail". A reply with no "~" would make
-                        // logonStatus[1] throw in either branch.
+                        // The service replies with "STATUS~detail". A "NOTACTIVATED" reply with no "~"
+                        // throws, and the scan button shows the error; any other status with no "~" is
+                        // passed on with an empty detail.
                         switch (logonStatus[0].Trim().ToUpper())
                         {
                             case "NOTACTIVATED":
@@ -738,7 +751,7 @@ namespace android_activate
                                 StartActivity(intent);
                                 break;
                             default:
-                                errorScreen.PutExtra("ERROR", logonStatus[0].Trim() + "~" + logonStatus[1].Trim());
+                                errorScreen.PutExtra("ERROR", logonStatus[0].Trim() + "~" + (logonStatus.Length > 1 ? logonStatus[1].Trim() : ""));
                                 StartActivity(errorScreen);
                                 break;
                         }

@@ -142,8 +142,16 @@ namespace android_activate
                     break;
                 case "RHPRESENT":
                     // The date is parsed in the thread's current culture. A missing or malformed
-                    // date throws, outside the try block.
-                    dataStore.nextdel = Convert.ToDateTime(error_Data[1].Trim());
+                    // date shows the error and keeps the user here.
+                    try
+                    {
+                        dataStore.nextdel = Convert.ToDateTime(error_Data[1].Trim());
+                    }
+                    catch (Exception e7)
+                    {
+                        messagebox("An error has been enountered contacting Cyvonix Servers, please try again" + e7.Message);
+                        return;
+                    }
                     dataStore.trustresid = ohchid.Text.Trim();
                     // Unvalidated devices must first pass SMS/email verification, and validated
                     // ones go straight to care-home activation.

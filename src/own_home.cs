@@ -112,18 +112,29 @@ namespace android_activate
 			dataStore.part2 = ohPasscode.Text.Trim ();
 
 			androidActivate.androidActivateN lws = android_activate.lws.loadws ();
-			androidActivate.hartDataMobile hart = lws.getIVR_AndroidN(ohLogin.Text.ToString().Trim(), ohPasscode.Text.ToString().Trim(),dataStore.credentials);
-			string[] herd =  hart.stringy.Split('~');
+			string[] herd;
+			try {
+				androidActivate.hartDataMobile hart = lws.getIVR_AndroidN(ohLogin.Text.ToString().Trim(), ohPasscode.Text.ToString().Trim(),dataStore.credentials);
+				herd =  hart.stringy.Split('~');
+			} catch (Exception e6) {
+				messagebox ("An error has been enountered contacting Cyvonix Servers, please try again" + e6.Message);
+				return;
+			}
 			dataStore.ohch = "OH";
 			switch (herd [0].Trim ().ToUpper ()) {
 			case "INVALIDLOGIN":
 				messagebox ("Invalid Login!");
 				return;
 			case "NOTACTIVATED":
-				// Expects "NOTACTIVATED~date~clientid"; missing fields throw, and so does a date
-				// that Convert.ToDateTime cannot parse under the current culture.
-				dataStore.nextdel = Convert.ToDateTime (herd [1].Trim ());
-				dataStore.clientid = herd [2].Trim ();
+				// Expects "NOTACTIVATED~date~clientid"; missing fields, or a date that
+				// Convert.ToDateTime cannot parse under the current culture, show the error.
+				try {
+					dataStore.nextdel = Convert.ToDateTime (herd [1].Trim ());
+					dataStore.clientid = herd [2].Trim ();
+				} catch (Exception e7) {
+					messagebox ("An error has been enountered contacting Cyvonix Servers, please try again" + e7.Message);
+					return;
+				}
 				if (!dataStore.devStorage.validated) {
 					var intent5 = new Intent (this, typeof(smsEmail));
 					StartActivity (intent5);
@@ -132,8 +143,8 @@ namespace android_activate
 					break;
 			default:
 				var intent3 = new Intent (this, typeof(error_screen));
-				// Needs at least two fields; a one-field reply throws IndexOutOfRange.
-				intent3.PutExtra ("ERROR", herd [0].Trim ().ToUpper () + "~" + herd [1].Trim ().ToUpper ());
+				// A one-field reply is passed on with an empty detail.
+				intent3.PutExtra ("ERROR", herd [0].Trim ().ToUpper () + "~" + (herd.Length > 1 ? herd [1].Trim ().ToUpper () : ""));
 				StartActivity (intent3);
 				return;
 			}

@@ -56,6 +56,15 @@ namespace android_activate
 			if (dataStore.devStorage.catalogRequest > DateTime.Now.AddDays (-365)) {
 				lin.Visibility = ViewStates.Gone;
 			} 
+			// check internet: offline, the button is disabled and the dates are not fetched
+			var connectivityManager = (ConnectivityManager)GetSystemService(ConnectivityService);
+			var activeConnection = connectivityManager.ActiveNetworkInfo;
+			if ((activeConnection == null) || !activeConnection.IsConnected)
+			{
+				messagebox ("You appear to have lost internet connectivity, please check and try again.");
+				button.Enabled = false;
+				return;
+			}
 			androidActivate.androidActivateN lws = android_activate.lws.loadws ();
 			// The reply is '~'-separated dates; an empty reply or any unparsable entry throws in
 			// the loop below.
@@ -116,10 +125,14 @@ namespace android_activate
 				dataStore.devStorage.catalogRequest = DateTime.Now;
 				z.saveStorage();
 			}
-			// Sends nextdel, which comes from the spinner selection; the service reply is read but
-			// not checked.
+			// Sends nextdel, which comes from the spinner selection; only a reply of "DONE" opens
+			// the thank-you screen, any other reply is shown as an error.
 			androidActivate.hartDataMobile hart = lws.activateIVRN (dataStore.clientid , nextdel.ToString ("dd MMM yyyy"), ohCodename.Text.Trim (), tic.Checked,dataStore.credentials);
 			string theEnd = hart.stringy.Trim ();
+			if (theEnd.ToUpper () != "DONE") {
+				messagebox ("ERROR : " + theEnd);
+				return;
+			}
 			var intent = new Intent (this, typeof(thankyou_screen));
 			intent.PutExtra ("NEXTDEL", pickedDate);
 			HideKeyboard(ohCodename, this);

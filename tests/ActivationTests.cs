@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -37,12 +38,14 @@ namespace android_activate.Tests
 			{
 				phone.Open();
 				phone.Send(Phone.ToLoginPages + "\n" + OwnHomeLogin + "\ntap btnSendSms\nok\ntype txtPhone 07700900123\ntap btnSendSms\ntype txtCode 1\ntap btnSubmitCode\nok");
-				phone.Send("type txtCode " + phone.Code("07700900123") + "\ntap btnSubmitCode");
+				phone.Send("network off\ntype txtCode " + phone.Code("07700900123") + "\ntap btnSubmitCode");
 				string output = phone.Close();
 				Assert.Contains("dialog: You need to enter your mobile number!", output);
 				Assert.Contains("tvcodevia TextView \"You will receive a code via Text message", output);
 				Assert.Contains("dialog: The validation code is not correct, please try again", output);
 				Assert.StartsWith("screen: own_home_activate", Phone.Last(output));
+				Assert.Contains("ohbuttonKL Button \"Activate\" [disabled]", Phone.Last(output));
+				Assert.Contains("dialog: You appear to have lost internet connectivity", Phone.Last(output));
 				Assert.StartsWith("screen: own_home_activate", Phone.Last(phone.Run(Phone.ToLoginPages + "\ntype ohlogin 12345678\ntype ohpasscode 1111111\ntap ohbuttonKL")));
 			}
 		}
@@ -54,11 +57,13 @@ namespace android_activate.Tests
 			{
 				phone.Open();
 				phone.Send(Phone.ToLoginPages + "\n" + CareHomeLogin + "\ntap btnSendEmail\nok\ntype txtEmail ann@home.example\ntap btnSendEmail");
-				phone.Send("type txtCode " + phone.Code("ann@home.example") + "\ntap btnSubmitCode");
+				phone.Send("network off\ntype txtCode " + phone.Code("ann@home.example") + "\ntap btnSubmitCode");
 				string output = phone.Close();
 				Assert.Contains("dialog: You need to enter your email address!", output);
 				Assert.Contains("tvcodevia TextView \"You will receive a code via Email", output);
 				Assert.StartsWith("screen: care_home_activate", Phone.Last(output));
+				Assert.Contains("btnActivate Button \"Activate\" [disabled]", Phone.Last(output));
+				Assert.Contains("dialog: You appear to have lost internet connectivity", Phone.Last(output));
 			}
 		}
 
@@ -78,6 +83,15 @@ namespace android_activate.Tests
 				string again = phone.Run(Phone.ToLoginPages + "\n" + OwnHomeLogin + "\nback\ntype ohlogin 12345678\ntype ohpasscode 1111111\ntap ohbuttonKL");
 				Assert.Contains("activated for the " + Short(Item(output, 2)), again);
 				Assert.Contains("linearLayout3 LinearLayout [gone]", Phone.Last(again));
+				string stopped = Path.Combine(phone.Home, "stopped.json");
+				File.WriteAllText(stopped, File.ReadAllText(Phone.Root + "/stubs/server/seed.json").Replace("5002, \"status\": \"NOTACTIVATED\"", "5002, \"status\": \"ACCOUNTSTOPPED\""));
+				phone.Open();
+				phone.Send(Phone.ToLoginPages + "\ntype ohlogin 12345678\ntype ohpasscode 1111111\ntap ohbuttonKL\ntype name Bo Jones");
+				phone.StopServiceAfter("name EditText \"Bo Jones\"", "--SeedFile=\"" + stopped + "\"");
+				phone.Send("tap ohbuttonKL");
+				string refused = Phone.Last(phone.Close());
+				Assert.StartsWith("screen: own_home_activate", refused);
+				Assert.Contains("dialog: ERROR : ACCOUNT STOPPED", refused);
 			}
 		}
 

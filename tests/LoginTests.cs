@@ -36,6 +36,11 @@ namespace android_activate.Tests
 				Assert.Contains("tvMessagetitle TextView \"The earliest you can activate your account is " + Date(3) + "\"", output);
 				Assert.Contains("tvMessagetitle TextView \"Your account is stopped! reason - MOVED AWAY\"", output);
 				Assert.StartsWith("screen: smsEmail", Phone.Last(output));
+				phone.Open();
+				phone.Send(page + "\ntype ohpasscode 7654321");
+				phone.StopServiceAfter("ohpasscode EditText \"7654321\"");
+				phone.Send("type ohlogin 1234567\ntap ohbuttonKL");
+				Assert.Contains("dialog: An error has been enountered contacting Cyvonix Servers", Phone.Last(phone.Close()));
 			}
 		}
 

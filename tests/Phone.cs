@@ -16,12 +16,12 @@ namespace android_activate.Tests
 	/// </summary>
 	public sealed class Phone : IDisposable
 	{
-		static readonly string Root = FindRoot();
+		public static readonly string Root = FindRoot();
 		/// <summary>From front_screen to Activity1's login pages, as a user goes.</summary>
 		public const string ToLoginPages = "tap btnactivate\ntap proceed\ntap proceed";
 		public static readonly CultureInfo GB = new CultureInfo("en-GB");
 		public readonly string Home = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "phones", Guid.NewGuid().ToString("N"));
-		readonly Process service;
+		Process service;
 		readonly StringBuilder serviceOut = new StringBuilder();
 		readonly StringBuilder appOut = new StringBuilder();
 		readonly string url;
@@ -35,6 +35,11 @@ namespace android_activate.Tests
 			int port = ((IPEndPoint)l.LocalEndpoint).Port;
 			l.Stop();
 			url = "http://127.0.0.1:" + port;
+			StartService(serviceArgs);
+		}
+
+		void StartService(string serviceArgs)
+		{
 			service = Start("dotnet", $"\"{Root}/stubs/server/bin/Debug/net10.0/server.dll\" --urls {url} {serviceArgs}", serviceOut);
 			Wait(serviceOut, "Now listening", "the service did not start");
 		}
@@ -56,6 +61,17 @@ namespace android_activate.Tests
 		{
 			app.StandardInput.WriteLine(commands);
 			app.StandardInput.Flush();
+		}
+
+		/// <summary>Waits until the app has printed the text, then stops the service, as if it went down, and starts it again with serviceArgs if they are given.</summary>
+		public void StopServiceAfter(string text, string serviceArgs = null)
+		{
+			Wait(appOut, text, "the app never printed " + text);
+			service.Kill();
+			service.WaitForExit();
+			if (serviceArgs == null) return;
+			lock (serviceOut) serviceOut.Clear();
+			StartService(serviceArgs);
 		}
 
 		/// <summary>The code that the service sent to the number or address, read off its output.</summary>

@@ -12,7 +12,9 @@ namespace android_activate.Tests
 		{
 			using (var phone = new Phone())
 			{
-				string output = phone.Run("scan HART!OH!5002!1111111\ntap buttonScanCustomView\ntype name Bo Jones\ntap ohbuttonKL");
+				string output = phone.Run("network off\nscan HART!OH!5002!1111111\ntap buttonScanCustomView\nok\nnetwork on\n" +
+					"scan HART!OH!5002!1111111\ntap buttonScanCustomView\ntype name Bo Jones\ntap ohbuttonKL");
+				Assert.Contains("dialog: An error has been enountered contacting Cyvonix Servers", output);
 				Assert.Contains("toast: Processing...", output);
 				Assert.Contains("item 0 \"" + Phone.Item(12) + "\" [selected]", output);
 				Assert.Contains("tvNextdel TextView \"" + Phone.Item(12) + "\"", Phone.Last(output));
