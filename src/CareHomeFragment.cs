@@ -177,7 +177,7 @@ namespace android_activate
         {
             bool tst = false;
             AlertDialog.Builder globalsms = new AlertDialog.Builder(Activity);
-            globalsms.SetTitle(Android.Resource.String.DialogAlert);
+            globalsms.SetTitle(Android.Resource.String.DialogAlertTitle);
             globalsms.SetIcon(Android.Resource.Drawable.IcDialogAlert);
             globalsms.SetMessage(message);
             globalsms.SetPositiveButton("OK", (sender, e) => { tst = true; });

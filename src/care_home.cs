@@ -178,7 +178,7 @@ namespace android_activate
             bool tst = false;
             // Show does not block, so the value returned is read before OK can be pressed.
             AlertDialog.Builder globalsms = new AlertDialog.Builder(this);
-            globalsms.SetTitle(Android.Resource.String.DialogAlert);
+            globalsms.SetTitle(Android.Resource.String.DialogAlertTitle);
             globalsms.SetIcon(Android.Resource.Drawable.IcDialogAlert);
             globalsms.SetMessage(message);
             globalsms.SetPositiveButton("OK", (sender, e) => { tst = true; });

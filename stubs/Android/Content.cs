@@ -112,7 +112,7 @@ namespace Android
 	/// <summary>Android's own resources (android.R).</summary>
 	public sealed class Resource
 	{
-		public sealed class String { public const int DialogAlert = 0x01040015, DialogAlertTitle = 0x01040014, UnknownName = 0x0104000e; }
+		public sealed class String { public const int DialogAlertTitle = 0x01040014, UnknownName = 0x0104000e; }
 		public sealed class Drawable { public const int IcDialogAlert = 0x01080027, IcDialogInfo = 0x0108009b; }
 	}
 }
