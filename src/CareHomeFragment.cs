@@ -47,7 +47,7 @@ namespace android_activate
             // Connectivity is checked once when the view is built. If offline, login is disabled
             // and stays so for this fragment instance.
             ConnectivityManager connectivityManager
-               = (ConnectivityManager)Activity.GetSystemService("connectivity");
+               = (ConnectivityManager)Activity.GetSystemService(Android.Content.Context.ConnectivityService);
             bool isOnline = false;
             NetworkInfo networkInfo = connectivityManager.ActiveNetworkInfo;
             if (networkInfo != null && networkInfo.IsConnected)
@@ -68,7 +68,7 @@ namespace android_activate
             // Connectivity is checked again on tap, because the network may have dropped since the
             // view was created.
             ConnectivityManager connectivityManager
-               = (ConnectivityManager)Activity.GetSystemService("connectivity");
+               = (ConnectivityManager)Activity.GetSystemService(Android.Content.Context.ConnectivityService);
             bool isOnline = false;
             NetworkInfo networkInfo = connectivityManager.ActiveNetworkInfo;
             if (networkInfo != null && networkInfo.IsConnected)

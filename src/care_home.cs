@@ -49,7 +49,7 @@ namespace android_activate
             // If there is no active, connected network at start, login is disabled until the
             // activity is recreated.
             ConnectivityManager connectivityManager
-               = (ConnectivityManager)GetSystemService("connectivity");
+               = (ConnectivityManager)GetSystemService(ConnectivityService);
             bool isOnline = false;
             NetworkInfo networkInfo = connectivityManager.ActiveNetworkInfo;
             if (networkInfo != null && networkInfo.IsConnected)
@@ -69,7 +69,7 @@ namespace android_activate
             // Connectivity is checked again on tap, since it can change after OnCreate. Losing it
             // disables login here too.
             ConnectivityManager connectivityManager
-               = (ConnectivityManager)GetSystemService("connectivity");
+               = (ConnectivityManager)GetSystemService(ConnectivityService);
             bool isOnline = false;
             NetworkInfo networkInfo = connectivityManager.ActiveNetworkInfo;
             if (networkInfo != null && networkInfo.IsConnected)

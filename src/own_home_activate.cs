@@ -174,7 +174,7 @@ namespace android_activate
 		public static void HideKeyboard (View pView, Context cont)
 		{
 			InputMethodManager imm = cont.GetSystemService(Context.InputMethodService) as InputMethodManager;
-			imm.HideSoftInputFromWindow(pView.WindowToken, 0);
+			imm.HideSoftInputFromWindow(pView.WindowToken, HideSoftInputFlags.None);
 		}
 	}
 

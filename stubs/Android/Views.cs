@@ -109,7 +109,7 @@ namespace Android.Views
 namespace Android.Views.InputMethods
 {
 	[Flags] public enum ShowFlags { Forced = 2 }
-	[Flags] public enum HideSoftInputFlags { ImplicitOnly = 1 }
+	[Flags] public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1 }
 
 	/// <summary>No soft keyboard: the host types into fields with `type ID TEXT`.</summary>
 	public class InputMethodManager : Java.Lang.Object
