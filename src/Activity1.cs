@@ -104,7 +104,7 @@ namespace android_activate
         {
             // This handler only recolours the two tab labels. txtTabInfo and txtTabInfo2 are never
             // assigned in this class, so they must be set before this handler runs.
-            if (e.TabId.ToString().ToUpper().Trim() == "CAREHOME")
+            if (e.TabId.ToUpper().Trim() == "CAREHOME")
             {
                 txtTabInfo2.SetBackgroundColor(Color.Blue);
                 txtTabInfo.SetBackgroundColor(Color.Gray);
@@ -138,8 +138,7 @@ namespace android_activate
         /// </summary>
         int ConvertPixelsToDp(float pixelValue)
         {
-            var dp = (int)((pixelValue) / Resources.DisplayMetrics.Density);
-            return dp;
+            return (int)(pixelValue / Resources.DisplayMetrics.Density);
         }
     }
 }

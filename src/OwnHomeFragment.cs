@@ -67,7 +67,6 @@ namespace android_activate
 		/// </summary>
 		void login_Click (object sender, EventArgs e)
 		{
-			string version = "";
 			var connectivityManager = (ConnectivityManager)Activity.GetSystemService(Android.Content.Context.ConnectivityService);
 			bool canConnect = false;
 
@@ -116,7 +115,7 @@ namespace android_activate
 			string[] hartherd;
 			try {
 				// dataStore.credentials was rebuilt by loadws just above from the values stored here.
-				androidActivate.hartDataMobile will = lws.getIVR_AndroidN (ohLogin.Text.ToString ().Trim (), ohPasscode.Text.ToString ().Trim (), dataStore.credentials);
+				androidActivate.hartDataMobile will = lws.getIVR_AndroidN (ohLogin.Text.Trim (), ohPasscode.Text.Trim (), dataStore.credentials);
 				hartherd = will.stringy.Split ('~');
 			} catch (Exception e6) {
 				messagebox ("An error has been enountered contacting Cyvonix Servers, please try again" + e6.Message);

@@ -76,8 +76,6 @@ namespace android_activate
             txh.Text = lws.getRHnameN(dataStore.trustresid.Trim(), dataStore.credentials).stringy;
             TextView txh2 = FindViewById<TextView>(Resource.Id.tvMess1);
             txh2.SetTypeface(tf, TypefaceStyle.Normal);
-            TextView btnh = FindViewById<TextView>(Resource.Id.btnActivate);
-            btnh.SetTypeface(tf, TypefaceStyle.Normal);
             // The "tf" column holds the tick state of each row. The click handlers update it, and
             // btn_Click counts it and sends it with the table, so it has to exist before the loop
             // below fills it.
@@ -132,7 +130,7 @@ namespace android_activate
             // reply is a "~"-separated list of dates.
             androidActivate.hartDataMobile rets = lws.getDates(nextdel.Day.ToString(), nextdel.Month.ToString(), nextdel.Year.ToString(), dataStore.trustresid.Trim(), dataStore.credentials);
             string[] stg;
-            stg = rets.stringy.Split(char.Parse("~"));
+            stg = rets.stringy.Split('~');
             count = 0;
             foreach (string stgx in stg)
             {
@@ -176,7 +174,7 @@ namespace android_activate
             pickedDate = spinner.GetItemAtPosition(e.Position).ToString();
             // Takes the text after the first hyphen, e.g. "Monday - 03 Mar 2025" gives "03 Mar
             // 2025". This relies on the day name and the date format containing no other hyphen.
-            nextdel = Convert.ToDateTime(pickedDate.Trim().Split(char.Parse("-"))[1].Trim());
+            nextdel = Convert.ToDateTime(pickedDate.Trim().Split('-')[1].Trim());
 
         }
         private void btn_Click(object sender, EventArgs e)
@@ -552,7 +550,7 @@ namespace android_activate
             // The format is "CODE~detail". The ALLREADYACTIVE, ONCALLBACK and ACCOUNTSTOPPED cases
             // read msgx[1], so they need the "~" part. The dates in them must be parsable by
             // Convert.ToDateTime.
-            string[] msgx = msg.Split(Convert.ToChar("~"));
+            string[] msgx = msg.Split('~');
             TextView txt1 = FindViewById<TextView>(Resource.Id.tvMessagetitle);
             txt1.SetTypeface(tf, TypefaceStyle.Normal);
             switch (msgx[0].ToUpper().Trim())
@@ -637,11 +635,10 @@ namespace android_activate
             {
                 privpol1.Visibility = ViewStates.Invisible;
             }
-            TextView enter2 = FindViewById<TextView>(Resource.Id.tvlogon);
             if (isOnline)
             {
                 btn.Click += new EventHandler(lo_Click);
-                enter2.Visibility = ViewStates.Invisible;
+                lgn.Visibility = ViewStates.Invisible;
                 scanner = new ZXing.Mobile.MobileBarcodeScanner();
                 buttonScanCustomView = FindViewById<Button>(Resource.Id.buttonScanCustomView);
                 buttonScanCustomView.Click += async delegate {
@@ -660,8 +657,7 @@ namespace android_activate
                 btnoei.Visibility = ViewStates.Visible;
                 btn.Click += new EventHandler(lo_Click2);
             }
-            TextView btn4 = FindViewById<TextView>(Resource.Id.loclicked);
-            btn4.SetTypeface(tf, TypefaceStyle.Normal);
+            btnoei.SetTypeface(tf, TypefaceStyle.Normal);
 
             
             androidActivate.androidActivateN lws;
@@ -673,9 +669,9 @@ namespace android_activate
                 // Taking off a newly created delegate removes lo_Click, because delegates that
                 // point to the same method on the same instance compare equal.
                 btn.Click -= new EventHandler(lo_Click);
-                btn4.Visibility = ViewStates.Invisible;
-                enter2.Visibility = ViewStates.Visible;
-                enter2.Text = "A new version of this app is available, please download the update from Google Play.";
+                btnoei.Visibility = ViewStates.Invisible;
+                lgn.Visibility = ViewStates.Visible;
+                lgn.Text = "A new version of this app is available, please download the update from Google Play.";
                 btn.Click += new EventHandler(lo_Click3);
             }
 
@@ -702,7 +698,7 @@ namespace android_activate
             {
                 // A valid code has exactly four "!"-separated parts: the "HART" marker, the type
                 // "OH" or "RH", then two values that are passed to the service.
-                string[] details = result.Text.Trim().Split(Convert.ToChar("!"));
+                string[] details = result.Text.Trim().Split('!');
                 if(details.Length != 4)
                 {
                     //bad QR code
@@ -735,7 +731,7 @@ namespace android_activate
                 {
                     case "OH":
                         logstat = lws.getIVRN(details[2].Trim(), details[3].Trim(), dataStore.credentials);
-                        logonStatus = logstat.stringy.Split(Convert.ToChar("~"));
+                        logonStatus = logstat.stringy.Split('~');
                         // The service replies with "STATUS~detail". A "NOTACTIVATED" reply with no "~"
                         // throws, and the scan button shows the error; any other status with no "~" is
                         // passed on with an empty detail.
@@ -760,7 +756,7 @@ namespace android_activate
                         //get the actual clientiuds logging in to.
                         logstat = lws.getRHIVRN(details[2].Trim().ToUpper(), details[3].Trim(), dataStore.credentials);
 
-                        logonStatus = logstat.stringy.Split(Convert.ToChar("~"));
+                        logonStatus = logstat.stringy.Split('~');
 
                         errorScreen = new Intent(this, typeof(error_screen));
                         switch (logonStatus[0].Trim().ToUpper())

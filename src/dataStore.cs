@@ -49,8 +49,7 @@ namespace android_activate
 			try{
 				using (StreamReader streamReader = new StreamReader(fullPath)) 
 				{
-					string sr = streamReader.ReadToEnd(); 
-					return sr;
+					return streamReader.ReadToEnd();
 				}
 			}catch{
 				return "NO";

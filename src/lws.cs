@@ -21,8 +21,7 @@ namespace android_activate
 				// encrypted again. If part1 or part2 is null, or the token call fails, credentials
 				// becomes empty.
 				dataStore.credentials = encrypt.EncryptString("IVR|MOBILE|UNUSED|"+encrypt.EncryptString (dataStore.part1.Trim()+"~"+dataStore.part2.Trim(), dataStore.staticPass.Trim())+"|"+lws.returnToken()+"|UNUSED",dataStore.staticPass).Trim();
-			}catch(Exception e1){
-				string st1 = e1.Message;
+			}catch(Exception){
 				dataStore.credentials ="";
 			}
 

@@ -25,9 +25,7 @@ namespace android_activate
 			SetContentView (Resource.Layout.marketing);
 
 			var connectivityManager = (Android.Net.ConnectivityManager)GetSystemService(ConnectivityService);
-			bool canConnect = false;
 
-			string stem = "";
 			string hemp = "";
 		
 			var activeConnection = connectivityManager.ActiveNetworkInfo;
@@ -36,12 +34,9 @@ namespace android_activate
 				// Builds a fresh service client, which also rebuilds dataStore.credentials; part1
 				// and part2 are still unset here, so loadws falls back to empty credentials.
 				androidActivate.androidActivateN lws = android_activate.lws.loadws ();
-				stem = lws.getMarketingText ();	
-				// Only hemp is displayed; stem gets the same text from a second service call.
 				hemp = lws.getMarketingText ();
 			} else {
-				stem = "<center>No internet connection - Please check</center>";
-				hemp = stem;
+				hemp = "<center>No internet connection - Please check</center>";
 			}
 			Android.Webkit.WebView msg = FindViewById<Android.Webkit.WebView> (Resource.Id.Webby);
 			msg.SetBackgroundColor (Color.Transparent);

@@ -69,7 +69,6 @@ namespace android_activate
 
 		void login_Click (object sender, EventArgs e)
 		{
-			string version = "";
 			var connectivityManager = (ConnectivityManager)GetSystemService(ConnectivityService);
 			bool canConnect = false;
 
@@ -114,7 +113,7 @@ namespace android_activate
 			androidActivate.androidActivateN lws = android_activate.lws.loadws ();
 			string[] herd;
 			try {
-				androidActivate.hartDataMobile hart = lws.getIVR_AndroidN(ohLogin.Text.ToString().Trim(), ohPasscode.Text.ToString().Trim(),dataStore.credentials);
+				androidActivate.hartDataMobile hart = lws.getIVR_AndroidN(ohLogin.Text.Trim(), ohPasscode.Text.Trim(),dataStore.credentials);
 				herd =  hart.stringy.Split('~');
 			} catch (Exception e6) {
 				messagebox ("An error has been enountered contacting Cyvonix Servers, please try again" + e6.Message);
