@@ -123,12 +123,12 @@ namespace android_activate
         public bool messagebox(string message)
         {
             bool tst = false;
-            AlertDialog.Builder globalsms = new AlertDialog.Builder(this);
-            globalsms.SetTitle(Android.Resource.String.DialogAlertTitle);
-            globalsms.SetIcon(Android.Resource.Drawable.IcDialogAlert);
-            globalsms.SetMessage(message);
-            globalsms.SetPositiveButton("OK", (sender, e) => { tst = true; });
-            globalsms.Show();
+            AlertDialog.Builder alert = new AlertDialog.Builder(this);
+            alert.SetTitle(Android.Resource.String.DialogAlertTitle);
+            alert.SetIcon(Android.Resource.Drawable.IcDialogAlert);
+            alert.SetMessage(message);
+            alert.SetPositiveButton("OK", (sender, e) => { tst = true; });
+            alert.Show();
             return tst;
         }
 

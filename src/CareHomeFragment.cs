@@ -114,7 +114,7 @@ namespace android_activate
             androidActivateN wserv = lws.loadws();
             hartDataMobile hdm;
 
-            String[] error_Data;
+            String[] logonStatus;
 
             try
             {
@@ -123,7 +123,7 @@ namespace android_activate
                 hdm = wserv.getRHIVRN(ohchid.Text.Trim(), pcode.Text.Trim(), dataStore.credentials);
                 // The reply is a '~'-separated string. The first field is a status code, and for
                 // RHPRESENT the second field is the next delivery date.
-                error_Data = hdm.stringy.Split('~');
+                logonStatus = hdm.stringy.Split('~');
             }
             catch (Exception e6)
             {
@@ -134,7 +134,7 @@ namespace android_activate
 
             //general error notification
             dataStore.ohch = "CH";
-            switch (error_Data[0].Trim().ToUpper())
+            switch (logonStatus[0].Trim().ToUpper())
             {
                 case "INVALIDLOGIN":
                     //invalid login
@@ -145,7 +145,7 @@ namespace android_activate
                     // second field or an unparsable date shows the error and keeps the user here.
                     try
                     {
-                        dataStore.nextdel = Convert.ToDateTime(error_Data[1].Trim());
+                        dataStore.nextdel = Convert.ToDateTime(logonStatus[1].Trim());
                     }
                     catch (Exception e7)
                     {
@@ -162,13 +162,13 @@ namespace android_activate
                     }
                     else
                     {
-                        Intent health = new Intent(Activity, typeof(care_home_activate));
-                        StartActivity(health);
+                        Intent activation = new Intent(Activity, typeof(care_home_activate));
+                        StartActivity(activation);
                     }
                     break;
                 default:
                     //db error
-                    errorscreen.PutExtra("ERROR", string.Join("~", error_Data));
+                    errorscreen.PutExtra("ERROR", string.Join("~", logonStatus));
                     StartActivity(errorscreen);
                     break;
             }
@@ -176,12 +176,12 @@ namespace android_activate
         public bool messagebox(string message)
         {
             bool tst = false;
-            AlertDialog.Builder globalsms = new AlertDialog.Builder(Activity);
-            globalsms.SetTitle(Android.Resource.String.DialogAlertTitle);
-            globalsms.SetIcon(Android.Resource.Drawable.IcDialogAlert);
-            globalsms.SetMessage(message);
-            globalsms.SetPositiveButton("OK", (sender, e) => { tst = true; });
-            globalsms.Show();
+            AlertDialog.Builder alert = new AlertDialog.Builder(Activity);
+            alert.SetTitle(Android.Resource.String.DialogAlertTitle);
+            alert.SetIcon(Android.Resource.Drawable.IcDialogAlert);
+            alert.SetMessage(message);
+            alert.SetPositiveButton("OK", (sender, e) => { tst = true; });
+            alert.Show();
             return tst;
         }
     }

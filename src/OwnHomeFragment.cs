@@ -112,18 +112,18 @@ namespace android_activate
 			dataStore.part2 = ohPasscode.Text.Trim ();
 
 			androidActivate.androidActivateN lws = android_activate.lws.loadws ();
-			string[] hartherd;
+			string[] logonStatus;
 			try {
 				// dataStore.credentials was rebuilt by loadws just above from the values stored here.
-				androidActivate.hartDataMobile will = lws.getIVR_AndroidN (ohLogin.Text.Trim (), ohPasscode.Text.Trim (), dataStore.credentials);
-				hartherd = will.stringy.Split ('~');
+				androidActivate.hartDataMobile logstat = lws.getIVR_AndroidN (ohLogin.Text.Trim (), ohPasscode.Text.Trim (), dataStore.credentials);
+				logonStatus = logstat.stringy.Split ('~');
 			} catch (Exception e6) {
 				messagebox ("An error has been enountered contacting Cyvonix Servers, please try again" + e6.Message);
 				return;
 			}
 
 			dataStore.ohch = "OH";
-			switch (hartherd [0].Trim ().ToUpper ()) {
+			switch (logonStatus [0].Trim ().ToUpper ()) {
 			case "INVALIDLOGIN":
 				messagebox ("Invalid Login!");
 				return;
@@ -131,8 +131,8 @@ namespace android_activate
 				// A "NOTACTIVATED" reply must carry the next delivery date in field 1 and the
 				// client ID in field 2; a shorter reply or an unparsable date shows the error.
 				try {
-					dataStore.nextdel = Convert.ToDateTime (hartherd [1].Trim ());
-					dataStore.clientid = hartherd [2].Trim ();
+					dataStore.nextdel = Convert.ToDateTime (logonStatus [1].Trim ());
+					dataStore.clientid = logonStatus [2].Trim ();
 				} catch (Exception e7) {
 					messagebox ("An error has been enountered contacting Cyvonix Servers, please try again" + e7.Message);
 					return;
@@ -149,7 +149,7 @@ namespace android_activate
 				var intent3 = new Intent (Activity, typeof(error_screen));
 				// Any other status is passed on as "STATUS~DETAIL"; a reply with no '~' has an
 				// empty detail.
-				intent3.PutExtra ("ERROR", hartherd [0].Trim ().ToUpper () + "~" + (hartherd.Length > 1 ? hartherd [1].Trim ().ToUpper () : ""));
+				intent3.PutExtra ("ERROR", logonStatus [0].Trim ().ToUpper () + "~" + (logonStatus.Length > 1 ? logonStatus [1].Trim ().ToUpper () : ""));
 				StartActivity (intent3);
 				return;
 			}

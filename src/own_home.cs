@@ -111,16 +111,16 @@ namespace android_activate
 			dataStore.part2 = ohPasscode.Text.Trim ();
 
 			androidActivate.androidActivateN lws = android_activate.lws.loadws ();
-			string[] herd;
+			string[] logonStatus;
 			try {
-				androidActivate.hartDataMobile hart = lws.getIVR_AndroidN(ohLogin.Text.Trim(), ohPasscode.Text.Trim(),dataStore.credentials);
-				herd =  hart.stringy.Split('~');
+				androidActivate.hartDataMobile logstat = lws.getIVR_AndroidN(ohLogin.Text.Trim(), ohPasscode.Text.Trim(),dataStore.credentials);
+				logonStatus =  logstat.stringy.Split('~');
 			} catch (Exception e6) {
 				messagebox ("An error has been enountered contacting Cyvonix Servers, please try again" + e6.Message);
 				return;
 			}
 			dataStore.ohch = "OH";
-			switch (herd [0].Trim ().ToUpper ()) {
+			switch (logonStatus [0].Trim ().ToUpper ()) {
 			case "INVALIDLOGIN":
 				messagebox ("Invalid Login!");
 				return;
@@ -128,8 +128,8 @@ namespace android_activate
 				// Expects "NOTACTIVATED~date~clientid"; missing fields, or a date that
 				// Convert.ToDateTime cannot parse under the current culture, show the error.
 				try {
-					dataStore.nextdel = Convert.ToDateTime (herd [1].Trim ());
-					dataStore.clientid = herd [2].Trim ();
+					dataStore.nextdel = Convert.ToDateTime (logonStatus [1].Trim ());
+					dataStore.clientid = logonStatus [2].Trim ();
 				} catch (Exception e7) {
 					messagebox ("An error has been enountered contacting Cyvonix Servers, please try again" + e7.Message);
 					return;
@@ -143,7 +143,7 @@ namespace android_activate
 			default:
 				var intent3 = new Intent (this, typeof(error_screen));
 				// A one-field reply is passed on with an empty detail.
-				intent3.PutExtra ("ERROR", herd [0].Trim ().ToUpper () + "~" + (herd.Length > 1 ? herd [1].Trim ().ToUpper () : ""));
+				intent3.PutExtra ("ERROR", logonStatus [0].Trim ().ToUpper () + "~" + (logonStatus.Length > 1 ? logonStatus [1].Trim ().ToUpper () : ""));
 				StartActivity (intent3);
 				return;
 			}
