@@ -623,12 +623,12 @@ namespace android_activate
             {
                 sea.loadStorage();
             }
-            TextView lgn = FindViewById<TextView>(Resource.Id.tvlogon);
-            lgn.SetTypeface(tf, TypefaceStyle.Normal);
+            TextView tvLogon = FindViewById<TextView>(Resource.Id.tvlogon);
+            tvLogon.SetTypeface(tf, TypefaceStyle.Normal);
             LinearLayout btn = FindViewById<LinearLayout>(Resource.Id.btnactivate);
-            TextView btnoei = FindViewById<TextView>(Resource.Id.loclicked);
-            TextView btn3 = FindViewById<TextView>(Resource.Id.clicktext);
-            btn3.SetTypeface(tf, TypefaceStyle.Bold);
+            TextView loClicked = FindViewById<TextView>(Resource.Id.loclicked);
+            TextView clickText = FindViewById<TextView>(Resource.Id.clicktext);
+            clickText.SetTypeface(tf, TypefaceStyle.Bold);
             TextView privpol1 = FindViewById<TextView>(Resource.Id.privpol1);
             privpol1.Click += new EventHandler(PrivacyPolicy_Click);
             if (!isOnline)
@@ -638,7 +638,7 @@ namespace android_activate
             if (isOnline)
             {
                 btn.Click += new EventHandler(lo_Click);
-                lgn.Visibility = ViewStates.Invisible;
+                tvLogon.Visibility = ViewStates.Invisible;
                 scanner = new ZXing.Mobile.MobileBarcodeScanner();
                 buttonScanCustomView = FindViewById<Button>(Resource.Id.buttonScanCustomView);
                 buttonScanCustomView.Click += async delegate {
@@ -654,10 +654,10 @@ namespace android_activate
             }
             else
             {
-                btnoei.Visibility = ViewStates.Visible;
+                loClicked.Visibility = ViewStates.Visible;
                 btn.Click += new EventHandler(lo_Click2);
             }
-            btnoei.SetTypeface(tf, TypefaceStyle.Normal);
+            loClicked.SetTypeface(tf, TypefaceStyle.Normal);
 
             
             androidActivate.androidActivateN lws;
@@ -669,9 +669,9 @@ namespace android_activate
                 // Taking off a newly created delegate removes lo_Click, because delegates that
                 // point to the same method on the same instance compare equal.
                 btn.Click -= new EventHandler(lo_Click);
-                btnoei.Visibility = ViewStates.Invisible;
-                lgn.Visibility = ViewStates.Visible;
-                lgn.Text = "A new version of this app is available, please download the update from Google Play.";
+                loClicked.Visibility = ViewStates.Invisible;
+                tvLogon.Visibility = ViewStates.Visible;
+                tvLogon.Text = "A new version of this app is available, please download the update from Google Play.";
                 btn.Click += new EventHandler(lo_Click3);
             }
 

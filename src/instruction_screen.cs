@@ -37,23 +37,23 @@ namespace android_activate
 			}
 
 			LinearLayout lv = FindViewById<LinearLayout> (Resource.Id.proceed);
-			TextView textfile = FindViewById<TextView>(Resource.Id.clickit);
-			textfile.SetTypeface(tf, TypefaceStyle.Normal);
+			TextView clickit = FindViewById<TextView>(Resource.Id.clickit);
+			clickit.SetTypeface(tf, TypefaceStyle.Normal);
 			// With no connection the "click it" text is hidden, but the panel stays clickable and
 			// only shows the connectivity message.
 			if (canConnect) {
 				lv.Click+=new EventHandler(lv_Click);
 			} else {
-				textfile.Visibility = ViewStates.Invisible;
+				clickit.Visibility = ViewStates.Invisible;
 				lv.Click+=new EventHandler(lv_Click2);
 			}
 
-			TextView hgt = FindViewById<TextView>(Resource.Id.header);
-			hgt.SetTypeface(tf, TypefaceStyle.Normal);
-			hgt.SetTextColor (Android.Graphics.Color.White);
-			TextView hbt = FindViewById<TextView>(Resource.Id.hartmanInfo);
-			hbt.SetTypeface(tf, TypefaceStyle.Normal);
-			hbt.SetTextColor (Android.Graphics.Color.White);
+			TextView header = FindViewById<TextView>(Resource.Id.header);
+			header.SetTypeface(tf, TypefaceStyle.Normal);
+			header.SetTextColor (Android.Graphics.Color.White);
+			TextView hartmanInfo = FindViewById<TextView>(Resource.Id.hartmanInfo);
+			hartmanInfo.SetTypeface(tf, TypefaceStyle.Normal);
+			hartmanInfo.SetTextColor (Android.Graphics.Color.White);
 		}
 
 		void lv_Click (object sender, EventArgs e)

@@ -26,7 +26,7 @@ namespace android_activate
 
 			var connectivityManager = (Android.Net.ConnectivityManager)GetSystemService(ConnectivityService);
 
-			string hemp = "";
+			string html = "";
 		
 			var activeConnection = connectivityManager.ActiveNetworkInfo;
 			if ((activeConnection != null) && activeConnection.IsConnected)
@@ -34,23 +34,23 @@ namespace android_activate
 				// Builds a fresh service client, which also rebuilds dataStore.credentials; part1
 				// and part2 are still unset here, so loadws falls back to empty credentials.
 				androidActivate.androidActivateN lws = android_activate.lws.loadws ();
-				hemp = lws.getMarketingText ();
+				html = lws.getMarketingText ();
 			} else {
-				hemp = "<center>No internet connection - Please check</center>";
+				html = "<center>No internet connection - Please check</center>";
 			}
-			Android.Webkit.WebView msg = FindViewById<Android.Webkit.WebView> (Resource.Id.Webby);
-			msg.SetBackgroundColor (Color.Transparent);
-			msg.Settings.JavaScriptEnabled = true;
-			msg.SetWebViewClient (new MyWebViewClient (this));
+			Android.Webkit.WebView webView = FindViewById<Android.Webkit.WebView> (Resource.Id.Webby);
+			webView.SetBackgroundColor (Color.Transparent);
+			webView.Settings.JavaScriptEnabled = true;
+			webView.SetWebViewClient (new MyWebViewClient (this));
 			// Loaded as plain UTF-8 markup, not as URL-encoded data, so characters such as '#' or
 			// '%' in the HTML are shown as they are.
-			msg.LoadDataWithBaseURL(null, hemp, "text/html", "utf-8", null);
+			webView.LoadDataWithBaseURL(null, html, "text/html", "utf-8", null);
 
-			TextView hgt = FindViewById<TextView>(Resource.Id.header);
-			hgt.SetTypeface(tf, TypefaceStyle.Normal);
+			TextView header = FindViewById<TextView>(Resource.Id.header);
+			header.SetTypeface(tf, TypefaceStyle.Normal);
 	
-			LinearLayout hbt = FindViewById<LinearLayout>(Resource.Id.proceed);
-			hbt.Click += new EventHandler(Lv_Click);
+			LinearLayout proceed = FindViewById<LinearLayout>(Resource.Id.proceed);
+			proceed.Click += new EventHandler(Lv_Click);
 		}
 			
 		void Lv_Click(object sender, EventArgs e)

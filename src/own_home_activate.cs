@@ -68,14 +68,14 @@ namespace android_activate
 			androidActivate.androidActivateN lws = android_activate.lws.loadws ();
 			// The reply is '~'-separated dates; an empty reply or any unparsable entry throws in
 			// the loop below.
-			androidActivate.hartDataMobile herd = lws.getDates (nextdel.Day.ToString (), nextdel.Month.ToString (), nextdel.Year.ToString (), dataStore.clientid, dataStore.credentials);
-			string[] nextdelforyou = herd.stringy.Split ('~');
-			int qq = 0;
-			foreach (string ggg in nextdelforyou) {
+			androidActivate.hartDataMobile rets = lws.getDates (nextdel.Day.ToString (), nextdel.Month.ToString (), nextdel.Year.ToString (), dataStore.clientid, dataStore.credentials);
+			string[] nextdelforyou = rets.stringy.Split ('~');
+			int count = 0;
+			foreach (string date in nextdelforyou) {
 				// Formats each entry as "Weekday - dd MMM yyyy", e.g. "Monday - 05 Mar 2018";
 				// spinner_ItemSelected splits on the first '-' to read the date back.
-				nextdelforyou[qq] = Convert.ToDateTime(ggg).DayOfWeek.ToString() + " - " + Convert.ToDateTime(ggg).ToString("dd MMM yyyy");
-				qq++;
+				nextdelforyou[count] = Convert.ToDateTime(date).DayOfWeek.ToString() + " - " + Convert.ToDateTime(date).ToString("dd MMM yyyy");
+				count++;
 			}
 			Spinner spinner = FindViewById<Spinner>(Resource.Id.spinner2);
 			var arrayAdapter = new SpinnerAdapter<string>(nextdelforyou, this, tf);
@@ -121,16 +121,16 @@ namespace android_activate
 			// The request time is saved locally before the service call, so it is kept even if
 			// activation then fails.
 			if (tic.Checked) {
-				serializer z = new serializer();
+				serializer sea = new serializer();
 				dataStore.devStorage.catalogRequest = DateTime.Now;
-				z.saveStorage();
+				sea.saveStorage();
 			}
 			// Sends nextdel, which comes from the spinner selection; only a reply of "DONE" opens
 			// the thank-you screen, any other reply is shown as an error.
-			androidActivate.hartDataMobile hart = lws.activateIVRN (dataStore.clientid , nextdel.ToString ("dd MMM yyyy"), ohCodename.Text.Trim (), tic.Checked,dataStore.credentials);
-			string theEnd = hart.stringy.Trim ();
-			if (theEnd.ToUpper () != "DONE") {
-				messagebox ("ERROR : " + theEnd);
+			androidActivate.hartDataMobile ret = lws.activateIVRN (dataStore.clientid , nextdel.ToString ("dd MMM yyyy"), ohCodename.Text.Trim (), tic.Checked,dataStore.credentials);
+			string result = ret.stringy.Trim ();
+			if (result.ToUpper () != "DONE") {
+				messagebox ("ERROR : " + result);
 				return;
 			}
 			var intent = new Intent (this, typeof(thankyou_screen));
